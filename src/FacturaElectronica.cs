@@ -920,11 +920,11 @@ namespace OBMEDOR.CFDI
                 string[] uuid = new string[] { (string)dsXml.Tables["TimbreFiscalDigital"].Rows[0]["UUID"] };
                 string rfc = dsXml.Tables["Emisor"].Rows[0]["rfc"].ToString();
                 byte[] file = null;
-                using (System.IO.FileStream fs = new FileStream(@"C:\Users\Programador\Desktop\CFDI\CDFI-TRY\archivopfx.pfx", FileMode.Open, FileAccess.Read))
+                using (System.IO.FileStream fs = new FileStream(System.Configuration.ConfigurationManager.AppSettings["ArchivoPFX"], FileMode.Open, FileAccess.Read))
                 {
                     using (System.IO.BinaryReader br = new BinaryReader(fs))
                     {
-                        long numBytes = new FileInfo(@"C:\Users\Programador\Desktop\CFDI\CDFI-TRY\archivopfx.pfx").Length;
+                        long numBytes = new FileInfo(System.Configuration.ConfigurationManager.AppSettings["ArchivoPFX"]).Length;
                         file = br.ReadBytes((int)numBytes);
                     }
                 }

@@ -1,0 +1,9 @@
+namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
+{
+    public class xrNominaDeducciones : xrNominaPercepciones
+    {
+        public xrNominaDeducciones() : base("DEDUCCIONES", "Deduccion")
+        {
+        }
+    }
+}
