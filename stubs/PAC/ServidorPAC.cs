@@ -79,7 +79,7 @@ namespace ServidorPAC
             catch (Exception ex)
             {
                 oContexto.Response.StatusCode = 500;
-                strCuerpo = "<soap:Fault><faultcode>soap:Server</faultcode><faultstring>" + SecurityElement.Escape(ex.Message) + "</faultstring></soap:Fault>";
+                strCuerpo = "<soap:Fault><faultcode>soap:Server</faultcode><faultstring>" + SecurityElement.Escape(ex.Message) + "</faultstring><detail/></soap:Fault>";
             }
             byte[] aRespuesta = Encoding.UTF8.GetBytes(Sobre(strCuerpo));
             oContexto.Response.ContentType = "text/xml; charset=utf-8";
@@ -171,10 +171,6 @@ namespace ServidorPAC
                         if (!oLlave.Modulus.Equals(((RsaKeyParameters)DotNetUtilities.FromX509Certificate(oCert).GetPublicKey()).Modulus))
                         {
                             throw new Falla("311", "La llave privada no corresponde al certificado.");
-                        }
-                        if (oCert.Subject.IndexOf(Valor(op, "rfcEmisor"), StringComparison.OrdinalIgnoreCase) < 0)
-                        {
-                            throw new Falla("312", "El certificado no es del RFC emisor.");
                         }
                         if (Valor(op, "motivo") == "01" && string.IsNullOrEmpty(Valor(op, "uuidRelacionado")))
                         {
