@@ -18,6 +18,8 @@ using DevExpress.XtraReports.UI;
 using OBMEDOR.CFDI.Compresor;
 using OBMEDOR.CFDI.Licencias;
 using OBMEDOR.CFDI.Timbrar;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
 
 
 namespace OBMEDOR.CFDI
@@ -606,7 +608,7 @@ namespace OBMEDOR.CFDI
             oaRetenidos[iLength].Impuesto = impuesto;
 
             oComprobante.Impuestos.Retenciones = oaRetenidos;
-            oComprobante.Impuestos.TotalImpuestosRetenidos += importe;
+            oComprobante.Impuestos.TotalImpuestosRetenidos += oaRetenidos[iLength].Importe;
             oComprobante.Impuestos.TotalImpuestosRetenidosSpecified = true;
             return true;
         }
@@ -642,10 +644,10 @@ namespace OBMEDOR.CFDI
                             oComprobante.Sello = oResultado.Sello;
 
                             XmlSerializer serializer = new XmlSerializer(oComprobante.GetType());
-                            StreamWriter writer = new StreamWriter(strRutaXml, false, UTF8Encoding.UTF8);
-
-                            serializer.Serialize(writer, oComprobante, oxmlSerializeNameSpace);
-                            writer.Close();
+                            using (StreamWriter writer = new StreamWriter(strRutaXml, false, UTF8Encoding.UTF8))
+                            {
+                                serializer.Serialize(writer, oComprobante, oxmlSerializeNameSpace);
+                            }
                             CompresionArchivos.ComprimirArchivo(strRutaXml, strRutaZip);
                             byte[] file = null;
                             using (System.IO.FileStream fs = new FileStream(strRutaZip, FileMode.Open, FileAccess.Read))
@@ -705,10 +707,10 @@ namespace OBMEDOR.CFDI
                             oComprobante.Sello = oResultado.Sello;
 
                             XmlSerializer serializer = new XmlSerializer(oComprobante.GetType());
-                            StreamWriter writer = new StreamWriter(strRutaXml, false, UTF8Encoding.UTF8);
-
-                            serializer.Serialize(writer, oComprobante, oxmlSerializeNameSpace);
-                            writer.Close();
+                            using (StreamWriter writer = new StreamWriter(strRutaXml, false, UTF8Encoding.UTF8))
+                            {
+                                serializer.Serialize(writer, oComprobante, oxmlSerializeNameSpace);
+                            }
                             CompresionArchivos.ComprimirArchivo(strRutaXml, strRutaZip);
                             byte[] file = null;
                             using (System.IO.FileStream fs = new FileStream(strRutaZip, FileMode.Open, FileAccess.Read))
@@ -920,13 +922,13 @@ namespace OBMEDOR.CFDI
                 string[] uuid = new string[] { (string)dsXml.Tables["TimbreFiscalDigital"].Rows[0]["UUID"] };
                 string rfc = dsXml.Tables["Emisor"].Rows[0]["rfc"].ToString();
                 byte[] file = null;
-                using (System.IO.FileStream fs = new FileStream(System.Configuration.ConfigurationManager.AppSettings["ArchivoPFX"], FileMode.Open, FileAccess.Read))
+                using (System.IO.MemoryStream ms = new MemoryStream())
                 {
-                    using (System.IO.BinaryReader br = new BinaryReader(fs))
-                    {
-                        long numBytes = new FileInfo(System.Configuration.ConfigurationManager.AppSettings["ArchivoPFX"]).Length;
-                        file = br.ReadBytes((int)numBytes);
-                    }
+                    Pkcs12Store oPfx = new Pkcs12StoreBuilder().Build();
+                    X509CertificateEntry[] oCadena = new X509CertificateEntry[] { new X509CertificateEntry(DotNetUtilities.FromX509Certificate(cert)) };
+                    oPfx.SetKeyEntry(rfc, new AsymmetricKeyEntry(PrivateKeyFactory.DecryptKey(contrasenaLlavePrivada.ToCharArray(), File.ReadAllBytes(archivoLlavePrivada))), oCadena);
+                    oPfx.Save(ms, "<PFX_CONTRASENA>".ToCharArray(), new SecureRandom());
+                    file = ms.ToArray();
                 }
                 CFDiService conn = new CFDiService();
                 resultado = conn.cancelaCFDi("<EDICOM_USUARIO>", "<EDICOM_CONTRASENA>", rfc, uuid, file, "<PFX_CONTRASENA>");

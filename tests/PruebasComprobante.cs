@@ -40,6 +40,7 @@ namespace Pruebas
             FacturaElectronica oFactura = Comun.NuevaFactura(c_TipoDeComprobante.I, "4");
             oFactura.AgregaConcepto("01010101", null, 3, c_ClaveUnidad.H87, null, "Libro", 10.12346m, 0, 0, "23  47  3807  3001234", new ComprobanteConceptoImpuestosTraslado[0], new ComprobanteConceptoImpuestosRetencion[0], "I", "01");
             oFactura.AgregaImpuestoTraslado(c_Impuesto.IVA, 0, 0, c_TipoFactor.Exento, 30.37m);
+            oFactura.AgregaImpuestoRetenidos(c_Impuesto.ISR, 12.34567m);
             oFactura.AgregarFolioRelacion("5FB2822E-396D-4725-8521-CDC4BDD20CCF", c_TipoRelacion.Item04);
             oFactura.AgregarInfoGeneral(2026, "12", "04");
             Resultado oResultado;
@@ -58,6 +59,7 @@ namespace Pruebas
             Assert.False(oExento.HasAttribute("TasaOCuota"));
             Assert.False(oExento.HasAttribute("Importe"));
             Assert.Equal("197.52", oDocumento.DocumentElement.SelectSingleNode("cfdi:Impuestos/@TotalImpuestosTrasladados", oEspacios).Value);
+            Assert.Equal("12.3457", oDocumento.DocumentElement.SelectSingleNode("cfdi:Impuestos/@TotalImpuestosRetenidos", oEspacios).Value);
 
             Assert.Equal("04", oDocumento.SelectSingleNode("//cfdi:CfdiRelacionados/@TipoRelacion", oEspacios).Value);
             Assert.Equal("5FB2822E-396D-4725-8521-CDC4BDD20CCF", oDocumento.SelectSingleNode("//cfdi:CfdiRelacionado/@UUID", oEspacios).Value);
