@@ -92,6 +92,6 @@ namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
         private XRTableRow xrrEmisor, xrrDireccion, xrrReceptor, xrrTotal, xrrUUID;
         private XRTableCell xrCellEmisorNombre, xrCellEmisorRfc, xrCellDireccionEmisor, xrCellReceptorNombre, xrCellReceptorRfc;
         private XRTableCell xrCellTotal, xrtcImporteLetra, xrCellUUID, xrCellCadenaOriginalTimbre;
-        private TimbreFiscalDigital bm;
+        private TimbreFiscalDigital timbreFiscal;
     }
 }

@@ -20,55 +20,53 @@ namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
             this.xrPBLogo.Image = logo;
             base.DataSource = oDsCFDI;
             // Both subreports share the same DataSet and differ only in the table they list.
-            xrNominaDeducciones reporte = new xrNominaDeducciones();
-            reporte.DataSource = oDsCFDI;
-            reporte.DataMember = "Deduccion";
-            this.xrsDeducciones.ReportSource = reporte;
+            xrNominaDeducciones deducciones = new xrNominaDeducciones();
+            deducciones.DataSource = oDsCFDI;
+            deducciones.DataMember = "Deduccion";
+            this.xrsDeducciones.ReportSource = deducciones;
             xrNominaPercepciones percepciones = new xrNominaPercepciones();
             percepciones.DataSource = oDsCFDI;
             percepciones.DataMember = "Percepcion";
             this.xrsPercepciones.ReportSource = percepciones;
-            string str = string.Empty;
             // Only the first row is read. The table needs at least one row and the codigoPostal,
             // localidad, municipio, estado and pais columns, while noExterior, noInterior and
             // colonia are optional.
-            str = oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["calle"].ToString();
+            string direccionEmisor = oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["calle"].ToString();
             if (oDsCFDI.Tables["DomicilioFiscal"].Columns.Contains("noExterior"))
             {
-                str = str + " " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["noExterior"].ToString();
+                direccionEmisor = direccionEmisor + " " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["noExterior"].ToString();
             }
             if (oDsCFDI.Tables["DomicilioFiscal"].Columns.Contains("noInterior"))
             {
-                str = str + " " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["noInterior"].ToString();
+                direccionEmisor = direccionEmisor + " " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["noInterior"].ToString();
             }
             if (oDsCFDI.Tables["DomicilioFiscal"].Columns.Contains("colonia"))
             {
-                str = str + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["colonia"].ToString();
-                str = str + " CP " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["codigoPostal"].ToString();
+                direccionEmisor = direccionEmisor + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["colonia"].ToString();
+                direccionEmisor = direccionEmisor + " CP " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["codigoPostal"].ToString();
             }
             else
             {
-                str = str + " \r\n CP " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["codigoPostal"].ToString();
+                direccionEmisor = direccionEmisor + " \r\n CP " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["codigoPostal"].ToString();
             }
             // When the locality equals the municipality, the name is printed once instead of
             // twice.
             if (oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["localidad"].ToString() != oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["municipio"].ToString())
             {
-                str = str + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["localidad"].ToString() + ", ";
-                str = str + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["municipio"].ToString();
-                str = str + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["estado"].ToString();
-                str = str + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["pais"].ToString();
+                direccionEmisor = direccionEmisor + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["localidad"].ToString() + ", ";
+                direccionEmisor = direccionEmisor + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["municipio"].ToString();
+                direccionEmisor = direccionEmisor + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["estado"].ToString();
+                direccionEmisor = direccionEmisor + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["pais"].ToString();
             }
             else
             {
-                str = str + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["municipio"].ToString();
-                str = str + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["estado"].ToString();
-                str = str + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["pais"].ToString();
+                direccionEmisor = direccionEmisor + "\r\n " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["municipio"].ToString();
+                direccionEmisor = direccionEmisor + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["estado"].ToString();
+                direccionEmisor = direccionEmisor + ", " + oDsCFDI.Tables["DomicilioFiscal"].Rows[0]["pais"].ToString();
             }
-            this.xrCellDireccionEmisor.Text = str;
+            this.xrCellDireccionEmisor.Text = direccionEmisor;
             ThoughtWorks.QRCode.Codec.QRCodeEncoder encoder = new ThoughtWorks.QRCode.Codec.QRCodeEncoder();
-            string cadena = string.Empty;
-            cadena = cadena + "?re=" + oDsCFDI.Tables["Emisor"].Rows[0]["rfc"].ToString();
+            string cadena = "?re=" + oDsCFDI.Tables["Emisor"].Rows[0]["rfc"].ToString();
             cadena = cadena + "&rr=" + oDsCFDI.Tables["Receptor"].Rows[0]["rfc"].ToString();
             // The total is padded to ten integer digits and two decimals, so 1234.5 becomes
             // "0000001234.50".
@@ -77,7 +75,7 @@ namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
             this.xrPBQRCode.Image = encoder.Encode(cadena, ThoughtWorks.QRCode.Codec.QRCodeEncoder.ENCODE_MODE.BYTE, ThoughtWorks.QRCode.Codec.QRCodeEncoder.ERROR_CORRECTION.M);
             // These direct casts throw if a column holds DBNull, so each field must be present as
             // text.
-            TimbreFiscalDigital digital = new TimbreFiscalDigital {
+            TimbreFiscalDigital timbre = new TimbreFiscalDigital {
                 FechaTimbrado = DateTime.Parse(oDsCFDI.Tables["TimbreFiscalDigital"].Rows[0]["FechaTimbrado"].ToString()),
                 noCertificadoSAT = (string) oDsCFDI.Tables["TimbreFiscalDigital"].Rows[0]["noCertificadoSAT"],
                 selloCFD = (string) oDsCFDI.Tables["TimbreFiscalDigital"].Rows[0]["selloCFD"],
@@ -85,7 +83,7 @@ namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
                 UUID = (string) oDsCFDI.Tables["TimbreFiscalDigital"].Rows[0]["UUID"],
                 version = (string) oDsCFDI.Tables["TimbreFiscalDigital"].Rows[0]["version"]
             };
-            this.xrCellCadenaOriginalTimbre.Text = FacturaElectronica.CadenaOriginalTimbre(digital);
+            this.xrCellCadenaOriginalTimbre.Text = FacturaElectronica.CadenaOriginalTimbre(timbre);
         }
 
         private void xrtcImporteLetra_BeforePrint(object sender, PrintEventArgs e)
@@ -107,9 +105,9 @@ namespace OBMEDOR.CFDI.Formatos_Impresion_CFDI
         public TimbreFiscalDigital oTimbreFiscal
         {
             get => 
-                this.bm;
+                this.timbreFiscal;
             set => 
-                this.bm = value;
+                this.timbreFiscal = value;
         }
     }
 }
