@@ -1509,13 +1509,13 @@ namespace OBMEDOR.CFDI
                     byte[] bytes = System.IO.File.ReadAllBytes(urlXML);
                     string strComprobanteBase64 = Convert.ToBase64String(bytes);
                     //Parametros de acceso definidos por el pac:  
-                    string serv1 = "<DIMBRE_TEST_USUARIO>";
-                    string serv2 = "<DIMBRE_TEST_CONTRASENA>";
+                    string usuario = "<DIMBRE_TEST_USUARIO>";
+                    string contrasena = "<DIMBRE_TEST_CONTRASENA>";
 
                     com.dfacture.testcfdi.WSTimbradoSOAP service = new com.dfacture.testcfdi.WSTimbradoSOAP();
 
                     // Timbrado de comprobantes
-                    com.dfacture.testcfdi.RespuestaTFD40 res = service.TimbrarCFDI40(serv1, serv2, strComprobanteBase64);
+                    com.dfacture.testcfdi.RespuestaTFD40 res = service.TimbrarCFDI40(usuario, contrasena, strComprobanteBase64);
                     string[] valores=new string[4];
 
                     if (res.codigo == "100") {
@@ -1561,11 +1561,11 @@ namespace OBMEDOR.CFDI
                 if (cancelacionReal)
                 {
                     //Parametros de acceso definidos por el pac:  
-                    string serv1 = "<DIMBRE_USUARIO>";
-                    string serv2 = "<DIMBRE_CONTRASENA>";
+                    string usuario = "<DIMBRE_USUARIO>";
+                    string contrasena = "<DIMBRE_CONTRASENA>";
                     WSTimbradoSOAPClient service = new WSTimbradoSOAPClient();
 
-                    RespuestaCancelacionCFDI response = service.CancelarCFDI(serv1, serv2, rfcEmisor, rfcReceptor, folio_fiscal, total, strCertificadoBase64, strKeyBase64, contrasenaLlavePrivada,motivo,uuidRelacionado);
+                    RespuestaCancelacionCFDI response = service.CancelarCFDI(usuario, contrasena, rfcEmisor, rfcReceptor, folio_fiscal, total, strCertificadoBase64, strKeyBase64, contrasenaLlavePrivada,motivo,uuidRelacionado);
                     oRespuesta.Codigo = int.Parse(response.codigo);
                     oRespuesta.Mensaje = response.mensaje;
                     oRespuesta.Estado = response.estado;
@@ -1590,11 +1590,11 @@ namespace OBMEDOR.CFDI
             try
             {
                 //Parametros de acceso definidos por el pac:  
-                string serv1 = "<DIMBRE_USUARIO>";
-                string serv2 = "<DIMBRE_CONTRASENA>";
+                string usuario = "<DIMBRE_USUARIO>";
+                string contrasena = "<DIMBRE_CONTRASENA>";
                 WSTimbradoSOAPClient service = new WSTimbradoSOAPClient();
 
-                RespuestaConsultarEstatusCFDI response = service.ConsultarEstatusCFDI(serv1, serv2, rfcEmisor, rfcReceptor, total, folio_fiscal);
+                RespuestaConsultarEstatusCFDI response = service.ConsultarEstatusCFDI(usuario, contrasena, rfcEmisor, rfcReceptor, total, folio_fiscal);
                 oRespuesta.Codigo = int.Parse(response.codigo);
                 oRespuesta.Mensaje = response.mensaje;
                 oRespuesta.Estado = response.estado;
@@ -1616,13 +1616,13 @@ namespace OBMEDOR.CFDI
             try
             {
                 //Parametros de acceso definidos por el pac:  
-                string serv1 = "<DIMBRE_TEST_USUARIO>";
-                string serv2 = "<DIMBRE_TEST_CONTRASENA>";
+                string usuario = "<DIMBRE_TEST_USUARIO>";
+                string contrasena = "<DIMBRE_TEST_CONTRASENA>";
 
                 com.dfacture.testcfdi.WSTimbradoSOAP service = new com.dfacture.testcfdi.WSTimbradoSOAP();
 
                 // Recuperar comprobantes
-                com.dfacture.testcfdi.RespuestaRecuperarXML response = service.RecuperarXML(serv1, serv2, folio_fiscal);{
+                com.dfacture.testcfdi.RespuestaRecuperarXML response = service.RecuperarXML(usuario, contrasena, folio_fiscal);{
 
                     byte[] data = Convert.FromBase64String(response.xml);
                     string stringBaseContent = Encoding.UTF8.GetString(data);
@@ -1649,13 +1649,13 @@ namespace OBMEDOR.CFDI
             try
             {
                //Parametros de acceso definidos por el pac:  
-                string serv1 = "<DIMBRE_USUARIO>";
-                string serv2 = "<DIMBRE_CONTRASENA>";
+                string usuario = "<DIMBRE_USUARIO>";
+                string contrasena = "<DIMBRE_CONTRASENA>";
 
                 WSTimbradoSOAPClient service = new WSTimbradoSOAPClient();
 
                 // Recuperar comprobantes
-                RespuestaRecuperarXML respuestaXML = service.RecuperarXML(serv1, serv2, folio_fiscal);
+                RespuestaRecuperarXML respuestaXML = service.RecuperarXML(usuario, contrasena, folio_fiscal);
                 byte[] data = Convert.FromBase64String(respuestaXML.xml);
                 string stringBaseContent = Encoding.UTF8.GetString(data);
                 oRespuesta.Codigo = int.Parse(respuestaXML.codigo);
