@@ -196,7 +196,7 @@ namespace OBMEDOR.CFDI
                 }
                 if (oComprobante.TipoDeComprobante == c_TipoDeComprobante.P)
                 {
-                    oComprobante.SubTotal = (decimal)0;   // pagos            
+                    oComprobante.SubTotal = 0;   // pagos            
                 }
 
             }
@@ -224,7 +224,7 @@ namespace OBMEDOR.CFDI
                 }
                 if (oComprobante.TipoDeComprobante == c_TipoDeComprobante.P)
                 {
-                    oComprobante.Total = (decimal)0;  // pagos
+                    oComprobante.Total = 0;  // pagos
                 }
 
             }
@@ -433,7 +433,7 @@ namespace OBMEDOR.CFDI
                 oaConceptos[iLength].ValorUnitario = decimal.Parse(String.Format("{0:0.0000}", pValorUnitario));  
             }
             if (oComprobante.TipoDeComprobante == c_TipoDeComprobante.P) {
-                oaConceptos[iLength].ValorUnitario = (decimal)0;  // pagos
+                oaConceptos[iLength].ValorUnitario = 0;  // pagos
             }
             if (pImporte == 0)
             {
@@ -459,7 +459,7 @@ namespace OBMEDOR.CFDI
             }
             if (oComprobante.TipoDeComprobante == c_TipoDeComprobante.P)
             {
-                oaConceptos[iLength].ValorUnitario = (decimal)0;  // pagos
+                oaConceptos[iLength].ValorUnitario = 0;  // pagos
             }
             if (pImporte == 0)
             {
@@ -484,7 +484,7 @@ namespace OBMEDOR.CFDI
             }
             if (oComprobante.TipoDeComprobante == c_TipoDeComprobante.P)
             {
-                oaConceptos[iLength].Importe = (decimal)0;  // pagos
+                oaConceptos[iLength].Importe = 0;  // pagos
             }
             if (pNumeroPedimento != "") {
                 oaConceptos[iLength].InformacionAduanera = new ComprobanteConceptoInformacionAduanera[1];
@@ -725,13 +725,11 @@ namespace OBMEDOR.CFDI
                             {
                                 if (timbradoReal)
                                 {
-                                    bool bResult = GenerarCFDI_DIMBAR(strRutaComprobante, strRutaXml, oResultado);
-                                    oResultado.EjecucionCorrecta = bResult;
+                                    oResultado.EjecucionCorrecta = GenerarCFDI_DIMBAR(strRutaComprobante, strRutaXml, oResultado);
                                 }
                                 else
                                 {
-                                    bool bResult = GenerarCFDI_DIMBAR_TEST(strRutaComprobante, strRutaXml, oResultado);
-                                    oResultado.EjecucionCorrecta = bResult;
+                                    oResultado.EjecucionCorrecta = GenerarCFDI_DIMBAR_TEST(strRutaComprobante, strRutaXml, oResultado);
                                 }
                             }
                             else
@@ -1025,8 +1023,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 FacturaDev oReport = new FacturaDev(oXML, logo, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1049,8 +1046,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 abono oReport = new abono(oXML, logo, tipo_mon, Comment,vendedor,pagare,propina,decimales,desglose,d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1073,8 +1069,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 FacturaDev oReport = new FacturaDev(oData,logo, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1097,8 +1092,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 Especial oReport = new Especial(oData, logo, tipo_mon, Comment,vendedor,pagare,propina,decimales,desglose,d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1122,8 +1116,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 FacturaDev oReport = new FacturaDev(oXML, logo, fileREPX,tipo_mon,Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1147,8 +1140,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 Especial oReport = new Especial(oXML, logo, fileREPX, tipo_mon, Comment,vendedor,pagare,propina,decimales,desglose,d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1163,8 +1155,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 abono oReport = new abono(oXML, logo, fileREPX, tipo_mon, Comment, vendedor, pagare, propina, decimales, desglose, d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1187,8 +1178,7 @@ namespace OBMEDOR.CFDI
                 oXML.ReadXml(strRutaXMLCFDI);
                 Formatos_Impresion_CFDI.Nomina2 oReport = new Formatos_Impresion_CFDI.Nomina2(oXML, logo, fileREPX);
                 oReport.XmlDataPath = "";
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1212,8 +1202,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 FacturaDev oReport = new FacturaDev(oData, logo, fileREPX, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1238,9 +1227,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 Especial oReport = new Especial(oData, logo, fileREPX, tipo_mon, Comment,vendedor,pagare,propina,decimales,desglose,d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                
-                report.ShowPreviewDialog();
+                oReport.ShowPreviewDialog();
             }
             catch (Exception ex)
             {
@@ -1269,8 +1256,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 FacturaDev oReport = new FacturaDev(oXML, logo, fileREPX, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(oResultado);
+                oReport.ExportToPdf(oResultado);
             }
             catch (Exception ex)
             {
@@ -1295,8 +1281,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 FacturaDev oReport = new FacturaDev(oData, logo, fileREPX, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(oResultado);
+                oReport.ExportToPdf(oResultado);
             }
             catch (Exception ex)
             {
@@ -1321,8 +1306,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 FacturaDev oReport = new FacturaDev(oXML, logo, fileREPX, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(strRuta);
+                oReport.ExportToPdf(strRuta);
             }
             catch (Exception ex)
             {
@@ -1347,8 +1331,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 FacturaDev oReport = new FacturaDev(oData, logo, fileREPX, tipo_mon, Comment);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(strRuta);
+                oReport.ExportToPdf(strRuta);
             }
             catch (Exception ex)
             {
@@ -1377,8 +1360,7 @@ namespace OBMEDOR.CFDI
                 oData.ReadXml(oXML);
                 
                 Especial oReport = new Especial(oData, logo, fileREPX, tipo_mon, Comment, vendedor, pagare, propina,decimales,desglose,d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(strRuta);
+                oReport.ExportToPdf(strRuta);
             }
             catch (Exception ex)
             {
@@ -1394,8 +1376,7 @@ namespace OBMEDOR.CFDI
                 oData.ReadXml(oXML);
 
                 abono oReport = new abono(oData, logo, fileREPX, tipo_mon, Comment, vendedor, pagare, propina, decimales, desglose, d_tasa);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(strRuta);
+                oReport.ExportToPdf(strRuta);
             }
             catch (Exception ex)
             {
@@ -1418,8 +1399,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 Formatos_Impresion_CFDI.Nomina2 oReport = new Formatos_Impresion_CFDI.Nomina2(oData, logo, fileREPX);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.ExportToPdf(strRuta);
+                oReport.ExportToPdf(strRuta);
             }
             catch (Exception ex)
             {
@@ -1442,8 +1422,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oData = new System.Data.DataSet();
                 oData.ReadXml(oXML);
                 xrTicket oReport = new xrTicket(oData, fileREPX, propina);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.Print();
+                oReport.Print();
             }
             catch (Exception ex)
             {
@@ -1465,8 +1444,7 @@ namespace OBMEDOR.CFDI
                 System.Data.DataSet oXML = new System.Data.DataSet();
                 oXML.ReadXml(strRutaXMLCFDI);
                 xrTicket oReport = new xrTicket(oXML,  fileREPX,  propina);
-                DevExpress.XtraReports.UI.XtraReport report = oReport;
-                report.Print();
+                oReport.Print();
             }
             catch (Exception ex)
             {
@@ -1516,8 +1494,6 @@ namespace OBMEDOR.CFDI
 
                     // Timbrado de comprobantes
                     com.dfacture.testcfdi.RespuestaTFD40 res = service.TimbrarCFDI40(usuario, contrasena, strComprobanteBase64);
-                    string[] valores=new string[4];
-
                     if (res.codigo == "100") {
 
                         byte[] data = Convert.FromBase64String(res.xml);
@@ -1622,23 +1598,19 @@ namespace OBMEDOR.CFDI
                 com.dfacture.testcfdi.WSTimbradoSOAP service = new com.dfacture.testcfdi.WSTimbradoSOAP();
 
                 // Recuperar comprobantes
-                com.dfacture.testcfdi.RespuestaRecuperarXML response = service.RecuperarXML(usuario, contrasena, folio_fiscal);{
+                com.dfacture.testcfdi.RespuestaRecuperarXML response = service.RecuperarXML(usuario, contrasena, folio_fiscal);
 
-                    byte[] data = Convert.FromBase64String(response.xml);
-                    string stringBaseContent = Encoding.UTF8.GetString(data);
+                byte[] data = Convert.FromBase64String(response.xml);
+                string stringBaseContent = Encoding.UTF8.GetString(data);
 
-                    string[] codigo_timbrado = { response.codigo.ToString(),response.mensaje, stringBaseContent };
-                    resultado = codigo_timbrado;
-
-                }
+                resultado = new string[] { response.codigo.ToString(),response.mensaje, stringBaseContent };
 
                 return resultado;
             }
             catch (Exception ex)
             {
 
-                string[] codigo_timbrado = { "9999", "Error," + ex.ToString(), "No disponible"};
-                resultado = codigo_timbrado;
+                resultado = new string[] { "9999", "Error," + ex.ToString(), "No disponible"};
                 return resultado;
             }
         }
